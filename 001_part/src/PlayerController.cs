@@ -260,7 +260,7 @@ public class PlayerController : MonoBehaviour {
     public virtual void GainSpeed ( bool save ){
         if(statPoint >= 1 && speedStat < 20){
             // Lower attackSpeed means faster attacks; 20 levels take it from 1 to 0.8.
-            attackSpeed  -= 0.06f;
+            attackSpeed  -= 0.01f;
             statPoint--;
             speedStat++;
 
