@@ -310,6 +310,7 @@ public static class Scene
         Walker = Obj("Walker", null, new Vector3(6, 0, -4));
         Agent(Walker, 2);
         Clips(Walker, "run");
+        Walker.GetComponent<Animation>().clip = Walker.GetComponent<Animation>()["run"].clip;
         EventController walker = Walker.AddComponent<EventController>();
         walker.speed = 1;
         walker.waypoint = Obj("Waypoint", null, new Vector3(6, 0, 20));

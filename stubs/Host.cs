@@ -15,6 +15,8 @@ namespace UnityEngine
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly Dictionary<Type, bool> hasFrameHook = new Dictionary<Type, bool>();
         static readonly HashSet<string> logged = new HashSet<string>();
+        // Host-side: every script exception logged, so a host or test can tell a clean run.
+        public static readonly List<string> errors = new List<string>();
         internal static bool loading;
         internal static int pending = -1;
         internal static int frame;
@@ -204,6 +206,7 @@ namespace UnityEngine
         // As the engine does, an exception in a script is logged and the game goes on (repeats are not logged again).
         internal static void Log(string where, Exception e)
         {
+            errors.Add(where + ": " + e.Message);
             if (logged.Add(where + e.GetType().Name + e.Message)) Console.Error.WriteLine("Exception in " + where + ": " + e);
         }
     }

@@ -31,6 +31,10 @@ namespace UnityEngine
     public class Animation : Behaviour
     {
         List<AnimationState> states = new List<AnimationState>();
+        // The default clip, played by itself when the object first runs (Play Automatically).
+        public AnimationClip clip;
+        public bool playAutomatically = true;
+        bool autoPlayed;
 
         public void AddClip(AnimationClip clip, string name)
         {
@@ -71,6 +75,8 @@ namespace UnityEngine
 
         protected internal override void EngineFrame()
         {
+            if (!autoPlayed && playAutomatically && clip != null) Play(clip.name);
+            autoPlayed = true;
             foreach (var s in states)
             {
                 if (!s.enabled) continue;

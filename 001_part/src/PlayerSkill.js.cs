@@ -167,6 +167,7 @@ public class PlayerSkill : MonoBehaviour
 			if (playerStats.firstRange == 0)
 			{
 				playerStats.firstRange = 1;
+				playerStats.Save();
 				StartCoroutine(playerInfo.ShowMessage("skill 1"));
 			}
 		}
@@ -176,6 +177,7 @@ public class PlayerSkill : MonoBehaviour
 			if (playerStats.firstSpeed == 0)
 			{
 				playerStats.firstSpeed = 1;
+				playerStats.Save();
 				StartCoroutine(playerInfo.ShowMessage("skill 2"));
 			}
 		}
@@ -185,6 +187,7 @@ public class PlayerSkill : MonoBehaviour
 			if (playerStats.firstDamage == 0)
 			{
 				playerStats.firstDamage = 1;
+				playerStats.Save();
 				StartCoroutine(playerInfo.ShowMessage("skill 3"));
 			}
 		}
@@ -196,6 +199,7 @@ public class PlayerSkill : MonoBehaviour
 			if (playerStats.firstCombo == 0)
 			{
 				playerStats.firstCombo = 1;
+				playerStats.Save();
 				StartCoroutine(playerInfo.ShowMessage("skill combo"));
 				playerInfo.ShowInstruction(4);
 			}
