@@ -90,7 +90,7 @@ public class EnemySpawner : MonoBehaviour {
                 spawnPoint.y = 0;
                 enemy.transform.position = transform.TransformPoint(spawnArea.center + spawnPoint);
                 enemy.SetActive(true);
-                CastFX(itemPooler.poolSpawnFX, enemy.transform.position);
+                itemPooler.CastFX(itemPooler.poolSpawnFX, enemy.transform.position);
                 roundList.Add(enemyController);
                 amount--;
             }
@@ -118,24 +118,12 @@ public class EnemySpawner : MonoBehaviour {
         }
         StartCoroutine(playerInfo.ShowLevelComplete());
         sound.EventWin();
-        CastFX(itemPooler.poolStatObject, transform.TransformPoint(spawnArea.center + new Vector3(0, 0.5f, 0)));
+        itemPooler.CastFX(itemPooler.poolStatObject, transform.TransformPoint(spawnArea.center + new Vector3(0, 0.5f, 0)));
         playerInfo.ShowExtraPoint();
         // Replaying an earlier level keeps the progress; the gate opens at exactly 36.
         if (spawnerID > playerStats.progress) {
             playerStats.progress = spawnerID;
             playerStats.Save();
-        }
-    }
-
-    // Shows the first hidden object of a pool there; with all in use, none shows.
-    public virtual void CastFX (UnityScript.Lang.Array poolList, Vector3 position) {
-        for (int i = 0; i < poolList.length; i++) {
-            GameObject poolObject = (GameObject)poolList[i];
-            if (!poolObject.activeSelf) {
-                poolObject.transform.position = position;
-                poolObject.SetActive(true);
-                break;
-            }
         }
     }
 

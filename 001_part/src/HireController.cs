@@ -92,7 +92,7 @@ public class HireController : MonoBehaviour {
             hireController.hireMultiplier = hireMultiplier;
             hire.transform.position = transform.TransformPoint(UnityEngine.Random.Range(-1.5f, 1.5f), 0, -1.5f);
             hire.SetActive(true);
-            CastFX(itemPooler.poolHireFX, hire.transform.position);
+            itemPooler.CastFX(itemPooler.poolHireFX, hire.transform.position);
             StartCoroutine(sound.EventHire());
             currentInterval = hireInterval;
             hireCoolDown = hireInterval;
@@ -117,18 +117,6 @@ public class HireController : MonoBehaviour {
         reviveCoolDown = Mathf.Max(reviveCoolDown - amount, 0);
         // An emptied cooldown gives the buttons back just as the countdown running out does.
         if (coolingDown && hireCoolDown <= 0 && !playerController.IsDead()) playerInfo.EnableHire();
-    }
-
-    // Takes the first hidden effect of a pool; with all in use, none shows.
-    public virtual void CastFX (UnityScript.Lang.Array poolList, Vector3 position) {
-        for (int i = 0; i < poolList.length; i++) {
-            GameObject poolObject = (GameObject)poolList[i];
-            if (!poolObject.activeSelf) {
-                poolObject.transform.position = position;
-                poolObject.SetActive(true);
-                break;
-            }
-        }
     }
 
     public virtual void ApplyHeal (float amount) {

@@ -140,4 +140,20 @@ public class ItemPooler : MonoBehaviour
         }
         return pooledObjects;
     }
+    /// <summary>
+    /// Shows the first hidden object of a pool at that position; with all in use, none shows.
+    /// </summary>
+    public virtual void CastFX(UnityScript.Lang.Array poolList, Vector3 position)
+    {
+        for (int i = 0; i < poolList.length; i++)
+        {
+            GameObject poolObject = (GameObject)poolList[i];
+            if (!poolObject.activeSelf)
+            {
+                poolObject.transform.position = position;
+                poolObject.SetActive(true);
+                break;
+            }
+        }
+    }
 }
