@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.Advertisements;
 using UnityEngine.UI;
 using Xunit;
 
@@ -367,5 +368,28 @@ public class RuleTests : GameTest
         Assert.Equal("2", Saved("progress"));
         Clear(3);
         Assert.Equal("3", Saved("progress"));
+    }
+
+    [Fact]
+    public void AFailedAdOnlyUnpausesWithItsMessageAndAFinishedOneRevivesInTheLevel()
+    {
+        Start(Returning);
+        Of<NavMeshAgent>(Scene.Hero).Warp(new Vector3(0, 0, 11));
+        Run("wait 1");
+        Hero.life = 0;
+        Run("wait 0.1");
+        Advertisement.result = ShowResult.Failed;
+        string screen = Run("click adRevive", "show");
+        Assert.Contains("message: The reward could not be given.", screen);
+        Assert.Contains(" running", screen);
+        Assert.Contains("revive: Revive", screen);
+        Assert.True(Hero.IsDead());
+
+        Advertisement.result = ShowResult.Finished;
+        screen = Run("click adRevive", "wait 1.1", "show");
+        Assert.Contains("message: You recovered!", screen);
+        Assert.DoesNotContain("revive: Revive", screen);
+        Assert.False(Hero.IsDead());
+        Assert.Equal(Scene.Level(1), Hero.currentLevel);
     }
 }
