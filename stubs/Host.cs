@@ -217,7 +217,6 @@ namespace UnityEngine
         public static float deltaTime { get { return Host.delta; } }
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1f;
-        public static int frameCount { get { return Host.frame; } }
     }
 
     public static class Input

@@ -13,18 +13,6 @@ namespace UnityEngine
         public float stoppingDistance { get; set; }
         public Vector3 velocity { get; set; }
 
-        public Vector3 destination { get { return target; } set { SetDestination(value); } }
-
-        public float remainingDistance
-        {
-            get
-            {
-                if (!hasPath) return 0f;
-                Vector3 p = transform.position;
-                return new Vector3(target.x - p.x, 0f, target.z - p.z).magnitude;
-            }
-        }
-
         public bool SetDestination(Vector3 target)
         {
             if (!enabled) return false;

@@ -29,7 +29,6 @@ namespace UnityEngine.Events
         List<UnityAction> listeners = new List<UnityAction>();
 
         public void AddListener(UnityAction call) { listeners.Add(call); }
-        public void RemoveAllListeners() { listeners.Clear(); }
         public void Invoke()
         {
             foreach (var call in listeners.ToArray()) call();
