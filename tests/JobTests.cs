@@ -79,6 +79,15 @@ public class JobTests : GameTest
         Assert.True(Played("attackSword"));
         Run("wait 2");
         Assert.False(e.gameObject.activeSelf);
+
+        e = Enemy(new Vector3(0, 0, 7), 10);
+        Of<NavMeshAgent>(e.gameObject).speed = 0;
+        Run("wait 1");
+        Assert.False(e.CompareTag("Dead"));
+        Assert.Equal(Vector3.zero, Scene.Hero.transform.position);
+        Run("tap 640 490", "wait 3");
+        Assert.True(Scene.Hero.transform.position.z > 4);
+        Assert.True(e.CompareTag("Dead"));
     }
 
     [Fact]
