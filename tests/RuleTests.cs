@@ -259,35 +259,31 @@ public class RuleTests : GameTest
     {
         Start(Returning + " statPoint=42");
         Run("wait 0.5");
-        Click("statUI01", 3);
-        Assert.DoesNotContain("trap nova", Run("click trapUI03", "show"));
-        string screen = Run("click statUI01", "click trapUI03", "show");
-        Assert.Contains("message: Nova trap unlocked!", screen);
-        Assert.Contains("trap nova", screen);
+        // One level short the trap stays locked and silent; the next level unlocks it with its message.
+        void Unlocks(string stat, string trapButton, string trap, string message)
+        {
+            string locked = Run("click " + trapButton, "show");
+            Assert.DoesNotContain("trap " + trap, locked);
+            Assert.DoesNotContain(message, locked);
+            string unlocked = Run("click " + stat, "click " + trapButton, "show");
+            Assert.Contains("message: " + message, unlocked);
+            Assert.Contains("trap " + trap, unlocked);
+        }
 
+        Click("statUI01", 3);
+        Unlocks("statUI01", "trapUI03", "nova", "Nova trap unlocked!");
         Click("statUI06", 3);
         Click("statUI03", 2);
-        screen = Run("click trapUI01", "show");
-        Assert.DoesNotContain("trap force", screen);
-        Assert.DoesNotContain("Force", screen);
-        screen = Run("click statUI03", "click trapUI01", "show");
-        Assert.Contains("message: Force trap unlocked!", screen);
-        Assert.Contains("trap force", screen);
-
+        Unlocks("statUI03", "trapUI01", "force", "Force trap unlocked!");
         Click("statUI06", 3);
         Click("statUI02", 1);
-        screen = Run("click trapUI02", "show");
-        Assert.DoesNotContain("trap blade", screen);
-        Assert.DoesNotContain("Blade", screen);
-        screen = Run("click statUI02", "click trapUI02", "show");
-        Assert.Contains("message: Blade trap unlocked!", screen);
-        Assert.Contains("trap blade", screen);
+        Unlocks("statUI02", "trapUI02", "blade", "Blade trap unlocked!");
 
         Click("statUI03", 9);
         Click("statUI02", 10);
         Click("statUI01", 7);
         Assert.DoesNotContain("Combo", Run("show"));
-        screen = Run("click statUI01", "show");
+        string screen = Run("click statUI01", "show");
         Assert.Contains("message: Combo unlocked!", screen);
         Assert.Contains("instruction: Turn on all three skills to strike combos.", screen);
 
