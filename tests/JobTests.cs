@@ -107,6 +107,12 @@ public class JobTests : GameTest
         float mana = Hero.mana;
         Run("wait 1");
         Assert.True(Hero.mana > mana);
+
+        // A stat raised while a skill is on: switching it off takes back what it gave.
+        Hero.statPoint = 1;
+        Run("click skillUI01", "click statUI02", "click skillUI01");
+        Assert.Equal("DPS: " + (20 * Hero.damageMultiplier * (Hero.attackDistance / 2) / (Hero.attackSpeed * 0.3f)).ToString("f1"),
+            Of<Text>(Info.dpsTextObject).text);
     }
 
     [Fact]
@@ -182,6 +188,15 @@ public class JobTests : GameTest
             low = Math.Min(low, Hero.life);
         }
         Assert.InRange(low, 100, 192);
+
+        // A spitter killed in its windup spits nothing.
+        Hero.life = 200;
+        EnemyController spitter = Of<EnemyController>(Show(Pool.spawnList02, new Vector3(0, 0, -2)));
+        for (int i = 0; i < 200 && !spitter.IsAttacking(); i++) Run("wait 0.01");
+        Assert.True(spitter.IsAttacking());
+        spitter.life = 0;
+        Run("wait 1");
+        Assert.False(Played("attackBlood"));
     }
 
     [Fact]

@@ -128,10 +128,10 @@ public class EnemyController : MonoBehaviour {
             // still happen.
             if (interruptPoint > 0.04f) {
                 if (receivedDamage != 0) healthBar.ShowDamage(Mathf.Round(receivedDamage).ToString());
-                healthBar.UpdateBar();
                 StartCoroutine(sound.DamageZombie());
                 CastFX(poolNormalFX);
                 life -= receivedDamage;
+                healthBar.UpdateBar();
                 // With stunChance 0.3 and stunResist 0.1 the roll must exceed 0.8, so a stunResist
                 // of stunChance or more means no stun.
                 if (interruptPoint > 1 - stunChance + stunResist) {
@@ -229,6 +229,7 @@ public class EnemyController : MonoBehaviour {
                     }
                     if (attackType == 2) {
                         yield return new WaitForSeconds(0.5f);
+                        if (IsDead() || !target) yield break;
                         enemySkill.RangeAttack(FindTargetDirection(false));
                         StartCoroutine(sound.AttackBlood(0));
                     }
@@ -236,6 +237,7 @@ public class EnemyController : MonoBehaviour {
                     // them, after the 0.5 s wait.
                     if (attackType == 3 && skillAttack > 0.8f) {
                         yield return new WaitForSeconds(0.5f);
+                        if (IsDead()) yield break;
                         enemySkill.PoisonAttack();
                         StartCoroutine(sound.AttackPoison(0));
                     }

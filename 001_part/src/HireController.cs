@@ -151,8 +151,8 @@ public class HireController : MonoBehaviour {
         // A roll of 0.04 or less is a miss.
         if (interruptPoint > 0.04f) {
             if (receivedDamage != 0) healthBar.ShowDamage(Mathf.Round(receivedDamage).ToString());
-            healthBar.UpdateBar();
             life -= receivedDamage;
+            healthBar.UpdateBar();
             if (Convert.ToSingle(damageInfo[4]) != 0) {
                 bleedTime = Convert.ToSingle(damageInfo[4]);
                 StartCoroutine(ApplyBleed(Convert.ToSingle(damageInfo[5])));
@@ -225,10 +225,12 @@ public class HireController : MonoBehaviour {
                         StartCoroutine(sound.AttackSpear(0.2f));
                     } else if (attackType == 2) {
                         yield return new WaitForSeconds(0.5f);
+                        if (IsDead() || !target) yield break;
                         hireSkill.RangeAttack(FindTargetDirection(false));
                         StartCoroutine(sound.AttackGun(0));
                     } else if (attackType == 3) {
                         yield return new WaitForSeconds(0.5f);
+                        if (IsDead()) yield break;
                         hireSkill.AreaHeal();
                         sound.SkillHeal();
                     }

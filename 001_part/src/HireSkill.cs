@@ -32,9 +32,7 @@ public class HireSkill : MonoBehaviour
         hire = transform.parent.gameObject;
         hireController = ((HireController)hire.GetComponent(typeof(HireController)));
         sphereCollider = ((SphereCollider)GetComponent(typeof(SphereCollider)));
-        // The melee hit effect is pooled only for attackType 1 with a prefab set; OnTriggerStay
-        // checks only attackFX, so another attackType with attackFX set would use a null pool.
-        if (hireController.attackType == 1 && attackFX)
+        if (attackFX)
         {
             poolAttackFX = PoolObject(attackFX);
             poolAttackPS = ((ParticleSystem)poolAttackFX.GetComponent(typeof(ParticleSystem)));

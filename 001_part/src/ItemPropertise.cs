@@ -33,12 +33,12 @@ public class ItemPropertise : MonoBehaviour
         // still inactive.
         leaderController = ((HireController)leader.GetComponent(typeof(HireController)));
         sound = ((SoundController)Camera.main.GetComponent(typeof(SoundController)));
-        // Set here because the pooled copy is reused; the timer only runs down while the item is
-        // active.
-        coolDown = 1;
     }
     public virtual void OnEnable()
     {
+        // Set on each enable because the pooled copy is reused; the timer only runs down while the
+        // item is active.
+        coolDown = 1;
         // An uncollected pickup turns itself off after 40 seconds and goes back to the pool.
         StartCoroutine(AutoDisable());
     }

@@ -79,8 +79,8 @@ public class PetController : MonoBehaviour
             if (!(random <= .08f))
             {
                 healthBar.ShowDamage(Mathf.Round(penetrate).ToString());
-                healthBar.UpdateBar();
                 life -= penetrate;
+                healthBar.UpdateBar();
             }
             else healthBar.ShowDamage("Miss");
         }
@@ -175,6 +175,7 @@ public class PetController : MonoBehaviour
         if (!(attackCoolDown <= 0)) attackCoolDown -= Time.deltaTime;
         if (!(attackAttempt <= 0)) attackAttempt -= Time.deltaTime;
         if (!(attackBuffer <= 0)) attackBuffer -= Time.deltaTime;
+        if (attackBuffer < -.95f) attackBuffer += Time.deltaTime;
     }
     public virtual bool IsMoving()
     {
@@ -195,7 +196,7 @@ public class PetController : MonoBehaviour
         bool result = damageCoolDown > .05f;
         // Hurt only while a stagger is flagged and less than 0.05 s of the damage window has
         // passed.
-        if (result) result = attackBuffer == -1;
+        if (result) result = attackBuffer < -.95f;
         return result;
     }
     public virtual bool IsBeingAttacked()

@@ -254,7 +254,8 @@ public class PlayerSkill : MonoBehaviour
 			bleedAmount = 10f + playerController.speedStat * 0.5f;
 			bleedTime = 3f + playerController.speedStat * 0.1f;
 			// Each equipped skill adds 0.1 + 1.5% per stat point. At stat 10 that is 0.25.
-			skillBonus += 0.1f + playerController.speedStat * 0.015f;
+			skillBonus01 = 0.1f + playerController.speedStat * 0.015f;
+			skillBonus += skillBonus01;
 			dropChance += 0.015f;
 			shakeAmount += 0.05f;
 			if (Comboing())
@@ -270,9 +271,8 @@ public class PlayerSkill : MonoBehaviour
 		{
 			bleedAmount = 0;
 			bleedTime = 0;
-			// Removal subtracts a bonus from the current speedStat. If the stat changed while
-			// equipped, skillBonus drifts from 1 after unequipping.
-			skillBonus -= 0.1f + playerController.speedStat * 0.015f;
+			// Removal subtracts the bonus added at equip time, even if the stat changed since.
+			skillBonus -= skillBonus01;
 			dropChance -= 0.015f;
 			shakeAmount -= 0.05f;
 			playerInfo.DisableButton(skillButton01);
@@ -290,7 +290,8 @@ public class PlayerSkill : MonoBehaviour
 			// unlike the trap unlock pairing.
 			stunChance = 0.7f + playerController.damageStat * 0.01f;
 			stunTime = 1f + playerController.damageStat * 0.05f;
-			skillBonus += 0.1f + playerController.damageStat * 0.015f;
+			skillBonus02 = 0.1f + playerController.damageStat * 0.015f;
+			skillBonus += skillBonus02;
 			dropChance += 0.015f;
 			shakeAmount += 0.05f;
 			if (Comboing())
@@ -306,7 +307,7 @@ public class PlayerSkill : MonoBehaviour
 		{
 			stunChance = 0;
 			stunTime = 0;
-			skillBonus -= 0.1f + playerController.damageStat * 0.015f;
+			skillBonus -= skillBonus02;
 			dropChance -= 0.015f;
 			shakeAmount -= 0.05f;
 			playerInfo.DisableButton(skillButton02);
@@ -321,7 +322,8 @@ public class PlayerSkill : MonoBehaviour
 		if (knockback == 0)
 		{
 			knockback = 2f + playerController.rangeStat * 0.1f;
-			skillBonus += 0.1f + playerController.rangeStat * 0.015f;
+			skillBonus03 = 0.1f + playerController.rangeStat * 0.015f;
+			skillBonus += skillBonus03;
 			dropChance += 0.015f;
 			shakeAmount += 0.05f;
 			if (Comboing())
@@ -336,7 +338,7 @@ public class PlayerSkill : MonoBehaviour
 		else
 		{
 			knockback = 0;
-			skillBonus -= 0.1f + playerController.rangeStat * 0.015f;
+			skillBonus -= skillBonus03;
 			dropChance -= 0.015f;
 			shakeAmount -= 0.05f;
 			playerInfo.DisableButton(skillButton03);
@@ -609,6 +611,9 @@ public class PlayerSkill : MonoBehaviour
 	private float updateInterval;
 	private float dropChance;
 	private float skillBonus;
+	private float skillBonus01;
+	private float skillBonus02;
+	private float skillBonus03;
 	private float bleedAmount;
 	private float bleedTime;
 	private float stunChance;

@@ -233,11 +233,9 @@ public class SoundController : MonoBehaviour
 	public virtual IEnumerator DamageHuman()
 	{
 		if (damagingHuman > 3) yield break;
-		if (damagingHuman > 2) yield return new WaitForSeconds(0.05f);
-		if (damagingHuman > 1) yield return new WaitForSeconds(0.05f);
-		// The count rises only after the stagger wait, so calls arriving during that wait all read
-		// the old count.
 		damagingHuman++;
+		if (damagingHuman > 3) yield return new WaitForSeconds(0.05f);
+		if (damagingHuman > 2) yield return new WaitForSeconds(0.05f);
 		
 		float hand = Random.value;
 		if (hand < 0.5f) sound.PlayOneShot(damageHuman01, 0.2f);
@@ -251,9 +249,9 @@ public class SoundController : MonoBehaviour
 	public virtual IEnumerator DamageZombie()
 	{
 		if (damagingZombie > 3) yield break;
-		if (damagingZombie > 2) yield return new WaitForSeconds(0.05f);
-		if (damagingZombie > 1) yield return new WaitForSeconds(0.05f);
 		damagingZombie++;
+		if (damagingZombie > 3) yield return new WaitForSeconds(0.05f);
+		if (damagingZombie > 2) yield return new WaitForSeconds(0.05f);
 		
 		float hand = Random.value;
 		if (hand < 0.33f) sound.PlayOneShot(damageZombie01, 0.15f);
