@@ -128,8 +128,8 @@ public class ItemPooler : MonoBehaviour
     {
         // poolInfo[0] must be a GameObject and poolInfo[1] an int; a count of zero returns an
         // empty list.
-        GameObject poolObject = (GameObject)Boo.Lang.Runtime.RuntimeServices.Coerce(poolInfo[0], typeof(GameObject));
-        int count = Boo.Lang.Runtime.RuntimeServices.UnboxInt32(poolInfo[1]);
+        GameObject poolObject = (GameObject)poolInfo[0];
+        int count = (int)poolInfo[1];
         UnityScript.Lang.Array pooledObjects = new UnityScript.Lang.Array();
         for (int i = 0; i < count; i++)
         {

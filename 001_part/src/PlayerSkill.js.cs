@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Boo.Lang.Runtime;
 using UnityScript.Lang;
 
 [Serializable]
@@ -217,7 +216,7 @@ public class PlayerSkill : MonoBehaviour
 		// Shown DPS is damage * distance/2 / (attackSpeed * 0.3). For example, 20 damage, distance
 		// 2 and speed 1 gives about 66.7.
 		dps = damage * (playerController.attackDistance / 2) * (1 / (playerController.attackSpeed * 0.3f));
-		dpsText.text = RuntimeServices.op_Addition("DPS: ", dps.ToString("f1"));
+		dpsText.text = "DPS: " + dps.ToString("f1");
 		// Every recalculation also checks trap and combo unlocks, so stat changes unlock traps
 		// through here.
 		FirstUnlock();
