@@ -16,22 +16,22 @@ public class PlayerSkill : MonoBehaviour
 
 	public virtual void Awake()
 	{
-		itemPool = UnityEngine.GameObject.FindWithTag("Pool") as GameObject;
+		itemPool = GameObject.FindWithTag("Pool");
 		// The player is taken to be this object's parent, so the component must sit on a direct
 		// child of the player.
-		player = ((Component) ((Component) this).transform.parent).gameObject;
+		player = transform.parent.gameObject;
 		playerController = ((PlayerController) player.GetComponent(typeof(PlayerController)));
 		playerInfo = ((PlayerInfo) player.GetComponent(typeof(PlayerInfo)));
 		playerStats = ((PlayerStats) player.GetComponent(typeof(PlayerStats)));
-		statTextObject01 = ((Component) playerInfo.statUI01.transform.Find("Text_Stat_Damage")).gameObject;
-		statTextObject02 = ((Component) playerInfo.statUI02.transform.Find("Text_Stat_Speed")).gameObject;
-		statTextObject03 = ((Component) playerInfo.statUI03.transform.Find("Text_Stat_Range")).gameObject;
-		statTextObject04 = ((Component) playerInfo.statUI04.transform.Find("Text_Stat_Vitality")).gameObject;
-		statTextObject05 = ((Component) playerInfo.statUI05.transform.Find("Text_Stat_Hire Mastery")).gameObject;
-		statTextObject06 = ((Component) playerInfo.statUI06.transform.Find("Text_Stat_Trap Mastery")).gameObject;
-		trapImageObject01 = ((Component) playerInfo.trapUI01.transform.Find("Image_Trap_Force")).gameObject;
-		trapImageObject02 = ((Component) playerInfo.trapUI02.transform.Find("Image_Trap_Blade")).gameObject;
-		trapImageObject03 = ((Component) playerInfo.trapUI03.transform.Find("Image_Trap_Nova")).gameObject;
+		statTextObject01 = playerInfo.statUI01.transform.Find("Text_Stat_Damage").gameObject;
+		statTextObject02 = playerInfo.statUI02.transform.Find("Text_Stat_Speed").gameObject;
+		statTextObject03 = playerInfo.statUI03.transform.Find("Text_Stat_Range").gameObject;
+		statTextObject04 = playerInfo.statUI04.transform.Find("Text_Stat_Vitality").gameObject;
+		statTextObject05 = playerInfo.statUI05.transform.Find("Text_Stat_Hire Mastery").gameObject;
+		statTextObject06 = playerInfo.statUI06.transform.Find("Text_Stat_Trap Mastery").gameObject;
+		trapImageObject01 = playerInfo.trapUI01.transform.Find("Image_Trap_Force").gameObject;
+		trapImageObject02 = playerInfo.trapUI02.transform.Find("Image_Trap_Blade").gameObject;
+		trapImageObject03 = playerInfo.trapUI03.transform.Find("Image_Trap_Nova").gameObject;
 		dpsText = ((Text) playerInfo.dpsTextObject.GetComponent(typeof(Text)));
 		statText01 = ((Text) statTextObject01.GetComponent(typeof(Text)));
 		statText02 = ((Text) statTextObject02.GetComponent(typeof(Text)));
@@ -55,8 +55,8 @@ public class PlayerSkill : MonoBehaviour
 		trapButton01 = ((Button) playerInfo.trapUI01.GetComponent(typeof(Button)));
 		trapButton02 = ((Button) playerInfo.trapUI02.GetComponent(typeof(Button)));
 		trapButton03 = ((Button) playerInfo.trapUI03.GetComponent(typeof(Button)));
-		cameraShake = ((SmoothFollow) ((Component) UnityEngine.Camera.main).GetComponent(typeof(SmoothFollow)));
-		sound = ((SoundController) ((Component) UnityEngine.Camera.main).GetComponent(typeof(SoundController)));
+		cameraShake = ((SmoothFollow) Camera.main.GetComponent(typeof(SmoothFollow)));
+		sound = ((SoundController) Camera.main.GetComponent(typeof(SoundController)));
 		// Each trap, trap effect and the attack effect get one inactive instance under the pool,
 		// made once here. Every later drop or hit moves and reactivates that same instance, so a
 		// new drop takes over the previous one.
@@ -86,9 +86,9 @@ public class PlayerSkill : MonoBehaviour
 	{
 		// Layer 8 is taken as the enemy layer. This runs every physics step while an enemy
 		// overlaps, so IsBeingAttacked keeps one swing from hitting repeatedly.
-		if (((Component) collision).gameObject.layer == 8 && playerController.IsDealingDamage())
+		if (collision.gameObject.layer == 8 && playerController.IsDealingDamage())
 		{
-			enemyController = ((EnemyController) ((Component) collision).gameObject.GetComponent(typeof(EnemyController)));
+			enemyController = ((EnemyController) collision.gameObject.GetComponent(typeof(EnemyController)));
 			if (!enemyController.IsDead() && !enemyController.IsBeingAttacked())
 			{
 				// damageInfo is built by CalculateDamage, so hits use the values from the last
@@ -96,8 +96,8 @@ public class PlayerSkill : MonoBehaviour
 				StartCoroutine(enemyController.ApplyDamage(damageInfo));
 			}
 			cameraShake.Shake(shakeAmount);
-			poolAttackFX.transform.position = ((Component) this).transform.TransformPoint((float) 0, (float) 1, sphereCollider.radius / 2);
-			poolAttackFX.transform.rotation = ((Component) this).transform.rotation;
+			poolAttackFX.transform.position = transform.TransformPoint(0, 1, sphereCollider.radius / 2);
+			poolAttackFX.transform.rotation = transform.rotation;
 			poolAttackPS.startSize = sphereCollider.radius * 0.6f;
 			poolAttackFX.SetActive(true);
 			// With all three skills on and combo unlocked, each hit pushes the player along local
@@ -105,10 +105,10 @@ public class PlayerSkill : MonoBehaviour
 			// 3 gives 0.06 s and about 0.18 units.
 			if (Comboing())
 			{
-				float startKnockback = UnityEngine.Time.time;
-				while (UnityEngine.Time.time <= startKnockback + knockback * 0.02f)
+				float startKnockback = Time.time;
+				while (Time.time <= startKnockback + knockback * 0.02f)
 				{
-					player.transform.Translate((float) 0, (float) 0, knockback * UnityEngine.Time.deltaTime);
+					player.transform.Translate(0, 0, knockback * Time.deltaTime);
 					yield return null;
 				}
 			}
@@ -117,7 +117,7 @@ public class PlayerSkill : MonoBehaviour
 
 	public virtual GameObject PoolObject(GameObject poolObject)
 	{
-		GameObject poolPickup = UnityEngine.Object.Instantiate(poolObject) as GameObject;
+		GameObject poolPickup = Instantiate(poolObject);
 		poolPickup.SetActive(false);
 		poolPickup.transform.SetParent(itemPool.transform);
 		return poolPickup;
@@ -263,7 +263,7 @@ public class PlayerSkill : MonoBehaviour
 			}
 			FirstSkill();
 			playerInfo.ActivateButton(skillButton01);
-			playerController.SetManaCost((float) 2);
+			playerController.SetManaCost(2);
 			sound.SkillEquip();
 		}
 		else
@@ -275,7 +275,7 @@ public class PlayerSkill : MonoBehaviour
 			dropChance -= 0.015f;
 			shakeAmount -= 0.05f;
 			playerInfo.DisableButton(skillButton01);
-			playerController.SetManaCost((float) - 2);
+			playerController.SetManaCost(-2);
 			sound.SkillUnequip();
 		}
 		CalculateDamage();
@@ -299,7 +299,7 @@ public class PlayerSkill : MonoBehaviour
 			}
 			FirstSkill();
 			playerInfo.ActivateButton(skillButton02);
-			playerController.SetManaCost((float) 2);
+			playerController.SetManaCost(2);
 			sound.SkillEquip();
 		}
 		else
@@ -310,7 +310,7 @@ public class PlayerSkill : MonoBehaviour
 			dropChance -= 0.015f;
 			shakeAmount -= 0.05f;
 			playerInfo.DisableButton(skillButton02);
-			playerController.SetManaCost((float) - 2);
+			playerController.SetManaCost(-2);
 			sound.SkillUnequip();
 		}
 		CalculateDamage();
@@ -331,7 +331,7 @@ public class PlayerSkill : MonoBehaviour
 			}
 			FirstSkill();
 			playerInfo.ActivateButton(skillButton03);
-			playerController.SetManaCost((float) 2);
+			playerController.SetManaCost(2);
 			sound.SkillEquip();
 		}
 		else
@@ -341,7 +341,7 @@ public class PlayerSkill : MonoBehaviour
 			dropChance -= 0.015f;
 			shakeAmount -= 0.05f;
 			playerInfo.DisableButton(skillButton03);
-			playerController.SetManaCost((float) - 2);
+			playerController.SetManaCost(-2);
 			sound.SkillUnequip();
 		}
 		CalculateDamage();
@@ -351,9 +351,9 @@ public class PlayerSkill : MonoBehaviour
 	{
 		// A cooldown at or below zero counts as ready. FixedUpdate stops decrementing once it goes
 		// non-positive, so it may rest slightly below zero.
-		if (!(trapCoolDown01 > 0) && enableTrap01 && !playerController.IsDead())
+		if (trapCoolDown01 <= 0 && enableTrap01 && !playerController.IsDead())
 		{
-			poolTrap01.transform.position = ((Component) this).transform.position;
+			poolTrap01.transform.position = transform.position;
 			// Trap 1 faces the selected direction. Traps 2 and 3 take the player's current
 			// rotation.
 			poolTrap01.transform.rotation = Quaternion.LookRotation(playerController.FindSelectedDirection());
@@ -379,17 +379,17 @@ public class PlayerSkill : MonoBehaviour
 
 	public virtual void DropTrap02()
 	{
-		if (!(trapCoolDown02 > 0) && enableTrap02 && !playerController.IsDead())
+		if (trapCoolDown02 <= 0 && enableTrap02 && !playerController.IsDead())
 		{
-			poolTrap02.transform.position = ((Component) this).transform.position;
-			poolTrap02.transform.rotation = ((Component) this).transform.rotation;
+			poolTrap02.transform.position = transform.position;
+			poolTrap02.transform.rotation = transform.rotation;
 			poolTrap02.transform.localScale = Vector3.one;
 			poolTrapFX02.transform.position = poolTrap02.transform.position;
 			Vector3 fxPosition = poolTrapFX02.transform.position;
 			fxPosition.y = fxPosition.y + 0.5f;
 			poolTrapFX02.transform.position = fxPosition;
 			poolTrapFX02.transform.rotation = poolTrap02.transform.rotation;
-			poolTrapFX02.transform.SetParent(((Component) this).transform as Transform);
+			poolTrapFX02.transform.SetParent(transform);
 			poolTrap02.SetActive(true);
 			poolTrapFX02.SetActive(true);
 			autoSkill02.SetSkillMultiplier(trapMultiplier);
@@ -401,10 +401,10 @@ public class PlayerSkill : MonoBehaviour
 
 	public virtual void DropTrap03()
 	{
-		if (!(trapCoolDown03 > 0) && enableTrap03 && !playerController.IsDead())
+		if (trapCoolDown03 <= 0 && enableTrap03 && !playerController.IsDead())
 		{
-			poolTrap03.transform.position = ((Component) this).transform.position;
-			poolTrap03.transform.rotation = ((Component) this).transform.rotation;
+			poolTrap03.transform.position = transform.position;
+			poolTrap03.transform.rotation = transform.rotation;
 			poolTrap03.transform.localScale = Vector3.one;
 			poolTrapFX03.transform.position = poolTrap03.transform.position;
 			Vector3 fxPosition = poolTrapFX03.transform.position;
@@ -451,7 +451,7 @@ public class PlayerSkill : MonoBehaviour
 		// The trap fill refresh runs at most about every 0.25 s, since FixedUpdate counts this
 		// down again afterwards.
 		updateInterval = 0.25f;
-		if (!(trapCoolDown01 <= 0))
+		if (trapCoolDown01 > 0)
 		{
 			// The fill shows the remaining fraction. For example, 10 of 40 seconds shows 0.25.
 			// Locked traps, or any trap while the player is dead, show full.
@@ -465,7 +465,7 @@ public class PlayerSkill : MonoBehaviour
 		{
 			trapImage01.fillAmount = 0;
 		}
-		if (!(trapCoolDown02 <= 0))
+		if (trapCoolDown02 > 0)
 		{
 			trapImage02.fillAmount = trapCoolDown02 / trapCoolDown;
 		}
@@ -477,7 +477,7 @@ public class PlayerSkill : MonoBehaviour
 		{
 			trapImage02.fillAmount = 0;
 		}
-		if (!(trapCoolDown03 <= 0))
+		if (trapCoolDown03 > 0)
 		{
 			trapImage03.fillAmount = trapCoolDown03 / trapCoolDown;
 		}
@@ -493,9 +493,9 @@ public class PlayerSkill : MonoBehaviour
 
 	public virtual void FixedUpdate()
 	{
-		if (!(updateInterval <= 0))
+		if (updateInterval > 0)
 		{
-			updateInterval -= UnityEngine.Time.deltaTime;
+			updateInterval -= Time.deltaTime;
 		}
 		else
 		{
@@ -503,17 +503,17 @@ public class PlayerSkill : MonoBehaviour
 		}
 		// Cooldowns count down in fixed steps. Time.deltaTime inside FixedUpdate returns the fixed
 		// timestep.
-		if (!(trapCoolDown01 <= 0))
+		if (trapCoolDown01 > 0)
 		{
-			trapCoolDown01 -= UnityEngine.Time.deltaTime;
+			trapCoolDown01 -= Time.deltaTime;
 		}
-		if (!(trapCoolDown02 <= 0))
+		if (trapCoolDown02 > 0)
 		{
-			trapCoolDown02 -= UnityEngine.Time.deltaTime;
+			trapCoolDown02 -= Time.deltaTime;
 		}
-		if (!(trapCoolDown03 <= 0))
+		if (trapCoolDown03 > 0)
 		{
-			trapCoolDown03 -= UnityEngine.Time.deltaTime;
+			trapCoolDown03 -= Time.deltaTime;
 		}
 	}
 
@@ -522,20 +522,7 @@ public class PlayerSkill : MonoBehaviour
 	/// </summary>
 	public virtual bool Comboing()
 	{
-		bool condition = enableCombo;
-		if (condition)
-		{
-			condition = bleedAmount > 0;
-		}
-		if (condition)
-		{
-			condition = stunChance > 0;
-		}
-		if (condition)
-		{
-			condition = knockback > 0;
-		}
-		return condition;
+		return enableCombo && bleedAmount > 0 && stunChance > 0 && knockback > 0;
 	}
 
 	public virtual void Main()
