@@ -33,21 +33,21 @@ public class EnemySkill : MonoBehaviour
 		// This needs objects tagged "Pool" and "Player", and a parent that has an EnemyController.
 		this.itemPool = GameObject.FindWithTag("Pool");
 		this.player = GameObject.FindWithTag("Player");
-		this.playerController = ((PlayerController)(object)this.player.GetComponent(typeof(PlayerController)));
-		this.enemy = ((GameObject)((Component)((Component)this).transform.parent).gameObject);
-		this.enemyController = ((EnemyController)(object)this.enemy.GetComponent(typeof(EnemyController)));
-		this.sphereCollider = ((SphereCollider)(object)((Component)this).GetComponent(typeof(SphereCollider)));
-		if (((bool)((UnityEngine.Object)this.attackFX)))
+		this.playerController = ((PlayerController)this.player.GetComponent(typeof(PlayerController)));
+		this.enemy = this.transform.parent.gameObject;
+		this.enemyController = ((EnemyController)this.enemy.GetComponent(typeof(EnemyController)));
+		this.sphereCollider = ((SphereCollider)this.GetComponent(typeof(SphereCollider)));
+		if (this.attackFX)
 		{
 			this.poolAttackFX = this.PoolObject(this.attackFX);
-			this.poolAttackPS = ((ParticleSystem)(object)this.poolAttackFX.GetComponent(typeof(ParticleSystem)));
+			this.poolAttackPS = ((ParticleSystem)this.poolAttackFX.GetComponent(typeof(ParticleSystem)));
 		}
-		if (((bool)((UnityEngine.Object)this.rangeFX)))
+		if (this.rangeFX)
 			this.poolSkillFX = this.PoolObject(this.rangeFX);
-		if (((bool)((UnityEngine.Object)this.rangeSkill)))
+		if (this.rangeSkill)
 		{
 			this.poolSkill = this.PoolObject(this.rangeSkill);
-			this.autoSkill = ((AutoSkill)(object)this.poolSkill.GetComponent(typeof(AutoSkill)));
+			this.autoSkill = ((AutoSkill)this.poolSkill.GetComponent(typeof(AutoSkill)));
 			this.autoSkill.SetAttacker(this.enemy);
 		}
 	}
@@ -60,7 +60,7 @@ public class EnemySkill : MonoBehaviour
 		this.damageInfo[0] = this.enemy;
 		// Worked example: damageMultiplier 1.5 and levelMultiplier 3 give 10 * 1.5 * ((3 + 1) / 2)
 		// = 30.
-		this.damageInfo[1] = (10f * this.enemyController.damageMultiplier * ((this.enemyController.levelMultiplier + 1) / 2));
+		this.damageInfo[1] = 10f * this.enemyController.damageMultiplier * ((this.enemyController.levelMultiplier + 1) / 2);
 		this.damageInfo[2] = 0;
 		this.damageInfo[3] = 0;
 		this.damageInfo[4] = 0;
@@ -70,7 +70,7 @@ public class EnemySkill : MonoBehaviour
 
 	public virtual GameObject PoolObject(GameObject poolObject)
 	{
-		GameObject pooledObject = (GameObject)GameObject.Instantiate(poolObject);
+		GameObject pooledObject = GameObject.Instantiate(poolObject);
 		// Pooled copies start inactive under the pool and are only shown by SetActive(true).
 		pooledObject.SetActive(false);
 		pooledObject.transform.SetParent(this.itemPool.transform);
@@ -81,29 +81,29 @@ public class EnemySkill : MonoBehaviour
 	{
 		// OnTriggerStay fires every physics step while overlapping. Only layer 9 is hit, and only
 		// while the enemy reports it is dealing damage.
-		if ((((GameObject)((Component)collision).gameObject).layer == 9) && (this.enemyController.IsDealingDamage()))
+		if (collision.gameObject.layer == 9 && this.enemyController.IsDealingDamage())
 		{
-			if ((((GameObject)((Component)collision).gameObject) == this.player))
+			if (collision.gameObject == this.player)
 			{
 				// Skipping targets already being attacked keeps repeated trigger steps from
 				// stacking damage coroutines.
-				if ((!this.playerController.IsDead()) && (!this.playerController.IsBeingAttacked()))
+				if (!this.playerController.IsDead() && !this.playerController.IsBeingAttacked())
 					this.StartCoroutine(this.playerController.ApplyDamage(this.damageInfo));
 			}
 			else
 			{
 				// Any non-player on layer 9 must carry a HireController, or the next line fails.
-				this.hireController = ((HireController)(object)((Component)collision).gameObject.GetComponent(typeof(HireController)));
-				if ((!this.hireController.IsDead()) && (!this.hireController.IsBeingAttacked()))
+				this.hireController = ((HireController)collision.gameObject.GetComponent(typeof(HireController)));
+				if (!this.hireController.IsDead() && !this.hireController.IsBeingAttacked())
 					this.StartCoroutine(this.hireController.ApplyDamage(this.damageInfo));
 			}
-			if (((bool)((UnityEngine.Object)this.attackFX)))
+			if (this.attackFX)
 			{
 				// The hit effect sits 1 unit up and half the trigger radius forward, and its size
 				// follows the radius.
-				this.poolAttackFX.transform.position = ((Component)this).transform.TransformPoint(0f, 1f, (this.sphereCollider.radius / 2));
-				this.poolAttackFX.transform.rotation = ((Component)this).transform.rotation;
-				this.poolAttackPS.startSize = (this.sphereCollider.radius / 2);
+				this.poolAttackFX.transform.position = this.transform.TransformPoint(0f, 1f, this.sphereCollider.radius / 2);
+				this.poolAttackFX.transform.rotation = this.transform.rotation;
+				this.poolAttackPS.startSize = this.sphereCollider.radius / 2;
 				this.poolAttackFX.SetActive(true);
 			}
 		}
@@ -112,10 +112,10 @@ public class EnemySkill : MonoBehaviour
 	public virtual void RangeAttack(Vector3 direction)
 	{
 		// RangeAttack has no active check, so calling it again moves the live shot.
-		this.poolSkill.transform.position = ((Component)this).transform.TransformPoint(0f, 1f, 1f);
+		this.poolSkill.transform.position = this.transform.TransformPoint(0f, 1f, 1f);
 		this.poolSkill.transform.rotation = Quaternion.LookRotation(direction);
 		// The shot copies the enemy's scale, while the poison cloud always uses unit scale.
-		this.poolSkill.transform.localScale = ((Component)((Component)this).transform.parent).transform.localScale;
+		this.poolSkill.transform.localScale = this.transform.parent.localScale;
 		this.autoSkill.SetSkillMultiplier(this.enemyController.damageMultiplier);
 		this.poolSkill.SetActive(true);
 	}
@@ -126,14 +126,14 @@ public class EnemySkill : MonoBehaviour
 		// still active.
 		if (this.poolSkill.activeSelf)
 			return;
-		this.poolSkill.transform.position = ((Component)this).transform.TransformPoint(0f, 1f, 1f);
-		this.poolSkill.transform.rotation = ((Component)this).transform.rotation;
+		this.poolSkill.transform.position = this.transform.TransformPoint(0f, 1f, 1f);
+		this.poolSkill.transform.rotation = this.transform.rotation;
 		this.poolSkill.transform.localScale = new Vector3(1f, 1f, 1f);
 		this.autoSkill.SetSkillMultiplier(this.enemyController.damageMultiplier);
 		this.poolSkill.SetActive(true);
-		if (((bool)((UnityEngine.Object)this.poolSkillFX)))
+		if (this.poolSkillFX)
 		{
-			this.poolSkillFX.transform.position = ((Component)this).transform.TransformPoint(0f, 0.1f, 1f);
+			this.poolSkillFX.transform.position = this.transform.TransformPoint(0f, 0.1f, 1f);
 			this.poolSkillFX.SetActive(true);
 		}
 	}
