@@ -351,7 +351,7 @@ public class EnemyController : MonoBehaviour {
         // The player counts as a candidate only while still tagged Player.
         if (player && player.gameObject.CompareTag("Player")) gameObjects = gameObjects.Concat(new GameObject[]{player}).ToArray();
 
-        if (!(gameObjects == null)) {
+        if (gameObjects != null) {
             foreach (var gameObjectEntry in gameObjects) {
                 var diff = gameObjectEntry.transform.position - position;
                 // Squared distance keeps the ordering without a square root.
@@ -378,7 +378,7 @@ public class EnemyController : MonoBehaviour {
     }
 
     public virtual void FixedUpdate () {
-        if (!(life <= 0)) {
+        if (life > 0) {
             ApplyMove();
             StartCoroutine(ApplyAttack());
             if (!target) FindClosestEnemy();
@@ -405,7 +405,7 @@ public class EnemyController : MonoBehaviour {
     public virtual bool IsDealingDamage () { return attackBuffer > 0 && attackBuffer < 0.1f; }
     public virtual bool IsHurt () { return damageCoolDown > 0.05f && attackBuffer < -0.95f; }
     public virtual bool IsBeingAttacked () { return damageCoolDown > 0; }
-    public virtual bool IsDead () { return !(life > 0); }
+    public virtual bool IsDead () { return life <= 0; }
 
     public virtual void Main () {}
 }

@@ -49,7 +49,7 @@ public class ItemPropertise : MonoBehaviour
     }
     public virtual void OnTriggerStay(Collider collision)
     {
-        if (((object)collision.gameObject == (object)player) && !(coolDown > 0))
+        if (collision.gameObject == player && coolDown <= 0)
         {
             if (type == 1)
             {
@@ -86,6 +86,6 @@ public class ItemPropertise : MonoBehaviour
     }
     public virtual void FixedUpdate()
     {
-        if (!(coolDown <= 0)) coolDown -= Time.deltaTime;
+        if (coolDown > 0) coolDown -= Time.deltaTime;
     }
 }

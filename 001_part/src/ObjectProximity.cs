@@ -38,7 +38,7 @@ public class ObjectProximity : MonoBehaviour
     }
     public virtual void OnTriggerEnter(Collider collision)
     {
-        if ((object)collision.gameObject == (object)player)
+        if (collision.gameObject == player)
         {
             if (hideObject) render.enabled = false;
             if (moveCamera)
@@ -52,7 +52,7 @@ public class ObjectProximity : MonoBehaviour
     }
     public virtual void OnTriggerExit(Collider collision)
     {
-        if ((object)collision.gameObject == (object)player)
+        if (collision.gameObject == player)
         {
             if (hideObject) render.enabled = true;
             if (moveCamera)

@@ -43,8 +43,8 @@ public class PetAnim : MonoBehaviour
     {
         // Roughly a third each: below .33 barks, above .67 jumps, otherwise plays.
         float hand = UnityEngine.Random.value;
-        if (!(hand >= .33f)) attack = "Barking";
-        else if (!(hand <= .67f)) attack = "Jump";
+        if (hand < .33f) attack = "Barking";
+        else if (hand > .67f) attack = "Jump";
         else attack = "Play";
         anim.CrossFade(attack, .2f);
         yield return new WaitForSeconds(anim[attack].clip.length / attackSpeed);

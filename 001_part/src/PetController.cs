@@ -56,12 +56,12 @@ public class PetController : MonoBehaviour
     public virtual void ApplyHeal(float amount)
     {
         // Heals a percentage of max life: 10 on 200 max gives 20.
-        if (!(life >= maxLife)) life += (amount / 100 * maxLife);
-        if (!(life <= maxLife)) life = maxLife;
+        if (life < maxLife) life += (amount / 100 * maxLife);
+        if (life > maxLife) life = maxLife;
     }
     public virtual void ApplyDamage(float damage)
     {
-        if (!IsDead() && !(damageCoolDown > 0))
+        if (!IsDead() && damageCoolDown <= 0)
         {
             // A 0.1 second window in which further hits are ignored.
             damageCoolDown = .1f;
@@ -69,14 +69,14 @@ public class PetController : MonoBehaviour
             var penetrate = damage * Random.Range(.8f, 1.2f);
             // Above 0.7, about 30% of hits stagger the pet and attackBuffer -1 marks it for
             // IsHurt.
-            if (!(random <= .7f))
+            if (random > .7f)
             {
                 moveCoolDown = .3f;
                 attackCoolDown = .5f;
                 attackBuffer = -1;
             }
             // Draws of 0.08 or less are misses; a hit deals 80% to 120% of the damage.
-            if (!(random <= .08f))
+            if (random > .08f)
             {
                 healthBar.ShowDamage(Mathf.Round(penetrate).ToString());
                 life -= penetrate;
@@ -87,15 +87,15 @@ public class PetController : MonoBehaviour
     }
     public virtual void ApplyMove()
     {
-        if (!(moveCoolDown > 0))
+        if (moveCoolDown <= 0)
         {
             FindTargetDistance();
             // Movement is rechecked every 0.3 s when close, 0.6 s within three ranges, else every
             // 2 s.
-            if (!(targetDistance >= attackDistance)) moveCoolDown = .3f;
-            else if (!(targetDistance >= (attackDistance * 3))) moveCoolDown = .6f;
+            if (targetDistance < attackDistance) moveCoolDown = .3f;
+            else if (targetDistance < attackDistance * 3) moveCoolDown = .6f;
             else moveCoolDown = 2;
-            if (target && !(targetDistance <= attackDistance) && !(damageCoolDown > 0))
+            if (target && targetDistance > attackDistance && damageCoolDown <= 0)
             {
                 navComponent.Resume();
                 navComponent.SetDestination(target.transform.position);
@@ -105,13 +105,13 @@ public class PetController : MonoBehaviour
     }
     public virtual void ApplyAttack()
     {
-        if (!(attackAttempt > 0))
+        if (attackAttempt <= 0)
         {
             // targetDistance is updated only in ApplyMove, so this reads the value from the last
             // move check.
-            if (target && !(targetDistance > attackDistance))
+            if (target && targetDistance <= attackDistance)
             {
-                if (!(attackCoolDown > 0))
+                if (attackCoolDown <= 0)
                 {
                     attacking = true;
                     var direction = target.transform.position - transform.position;
@@ -130,7 +130,7 @@ public class PetController : MonoBehaviour
                     attackAttempt = attackCoolDown;
                 }
             }
-            else if (target && !(targetDistance > attackDistance * 2)) attackAttempt = .3f;
+            else if (target && targetDistance <= attackDistance * 2) attackAttempt = .3f;
             else attackAttempt = 1.2f;
         }
         else attacking = false;
@@ -166,15 +166,15 @@ public class PetController : MonoBehaviour
             ApplyMove();
             ApplyAttack();
             // One life per second regenerates while alive.
-            if (!(life >= maxLife)) life += Time.deltaTime;
+            if (life < maxLife) life += Time.deltaTime;
         }
         else StartCoroutine(ApplyDie());
-        if (!(moveCoolDown <= 0)) moveCoolDown -= Time.deltaTime;
-        if (!(findCoolDown <= 0)) findCoolDown -= Time.deltaTime;
-        if (!(damageCoolDown <= 0)) damageCoolDown -= Time.deltaTime;
-        if (!(attackCoolDown <= 0)) attackCoolDown -= Time.deltaTime;
-        if (!(attackAttempt <= 0)) attackAttempt -= Time.deltaTime;
-        if (!(attackBuffer <= 0)) attackBuffer -= Time.deltaTime;
+        if (moveCoolDown > 0) moveCoolDown -= Time.deltaTime;
+        if (findCoolDown > 0) findCoolDown -= Time.deltaTime;
+        if (damageCoolDown > 0) damageCoolDown -= Time.deltaTime;
+        if (attackCoolDown > 0) attackCoolDown -= Time.deltaTime;
+        if (attackAttempt > 0) attackAttempt -= Time.deltaTime;
+        if (attackBuffer > 0) attackBuffer -= Time.deltaTime;
         if (attackBuffer < -.95f) attackBuffer += Time.deltaTime;
     }
     public virtual bool IsMoving()
@@ -187,17 +187,13 @@ public class PetController : MonoBehaviour
     }
     public virtual bool IsDealingDamage()
     {
-        bool result = attackBuffer > 0;
-        if (result) result = attackBuffer < .1f;
-        return result;
+        return attackBuffer > 0 && attackBuffer < .1f;
     }
     public virtual bool IsHurt()
     {
-        bool result = damageCoolDown > .05f;
         // Hurt only while a stagger is flagged and less than 0.05 s of the damage window has
         // passed.
-        if (result) result = attackBuffer < -.95f;
-        return result;
+        return damageCoolDown > .05f && attackBuffer < -.95f;
     }
     public virtual bool IsBeingAttacked()
     {
@@ -205,6 +201,6 @@ public class PetController : MonoBehaviour
     }
     public virtual bool IsDead()
     {
-        return !(life > 0);
+        return life <= 0;
     }
 }

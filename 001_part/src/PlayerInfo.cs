@@ -482,7 +482,7 @@ public class PlayerInfo : MonoBehaviour
         if (leaderController.currentInterval != 0) hireImage.fillAmount = hireCoolDown / leaderController.currentInterval;
 
         // Revive Cool Down
-        reviveImage.fillAmount = (float) leaderController.reviveCoolDown / 30;
+        reviveImage.fillAmount = leaderController.reviveCoolDown / 30;
         // Assumes maxLife and maxMana are non-zero; fill is the current value over the maximum.
         healthImage.fillAmount = playerController.life / playerController.maxLife;
         manaImage.fillAmount = playerController.mana / playerController.maxMana;

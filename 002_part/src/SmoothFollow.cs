@@ -12,7 +12,7 @@ public partial class SmoothFollow : MonoBehaviour
 
 	public virtual void Shake(float amount)
 	{
-		if (!(shakeDuration > 0))
+		if (shakeDuration <= 0)
 		{
 			shakeDuration = amount * 0.6f;
 			shakeAmount = amount * 0.2f;
