@@ -406,6 +406,4 @@ public class EnemyController : MonoBehaviour {
     public virtual bool IsHurt () { return damageCoolDown > 0.05f && attackBuffer < -0.95f; }
     public virtual bool IsBeingAttacked () { return damageCoolDown > 0; }
     public virtual bool IsDead () { return life <= 0; }
-
-    public virtual void Main () {}
 }

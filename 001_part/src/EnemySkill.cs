@@ -137,8 +137,4 @@ public class EnemySkill : MonoBehaviour
 			this.poolSkillFX.SetActive(true);
 		}
 	}
-
-	public virtual void Main()
-	{
-	}
 }

@@ -15,8 +15,4 @@ public class EventController : MonoBehaviour {
         this.navComponent = (NavMeshAgent)this.transform.GetComponent(typeof(NavMeshAgent));
         this.navComponent.SetDestination(this.waypoint.transform.position);
     }
-
-    public virtual void Main() {
-
-    }
 }

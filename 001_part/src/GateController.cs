@@ -50,8 +50,4 @@ public class GateController : MonoBehaviour
             }
         }
     }
-
-    public virtual void Main() {
-    
-    }
 }

@@ -127,6 +127,4 @@ public class HealthBar : MonoBehaviour {
             }
         }
     }
-
-    public virtual void Main() { }
 }

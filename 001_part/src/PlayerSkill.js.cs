@@ -525,10 +525,6 @@ public class PlayerSkill : MonoBehaviour
 		return enableCombo && bleedAmount > 0 && stunChance > 0 && knockback > 0;
 	}
 
-	public virtual void Main()
-	{
-	}
-
 	public GameObject trapObject01;
 	public GameObject trapObject02;
 	public GameObject trapObject03;

@@ -35,10 +35,6 @@ public class SkillEffect : MonoBehaviour
 		((Component) this).gameObject.SetActive(false);
 	}
 
-	public virtual void Main()
-	{
-	}
-
 	public bool overideTime;
 	public float duration;
 	private float time;

@@ -344,9 +344,4 @@ public class SoundController : MonoBehaviour
 	{
 		sound.PlayOneShot(uiLight, 0.5f);
 	}
-	
-        public virtual void  Main () 
-        {
-
-        }
 }

@@ -30,9 +30,4 @@ public class TextHelper : MonoBehaviour
 		if (textManager.decidedLanguage == "CN") thisText.font = playerInfo.cnFont;
 		else thisText.font = playerInfo.enFont;
 	}
-	
-        public virtual void  Main () 
-        {
-
-        }
 }

@@ -36,9 +36,4 @@ public class TimeController : MonoBehaviour
 	{
 		Application.Quit();
 	}
-	
-        public virtual void  Main () 
-        {
-
-        }
 }
