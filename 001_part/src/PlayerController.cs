@@ -133,43 +133,43 @@ public class PlayerController : MonoBehaviour {
     /// method reapplies its real effect; save is false so replay does not write progress back.
     /// </summary>
     public virtual IEnumerator LoadStat ( ){
-        int vitStat = playerStats.vitalityStat;
-        while(vitalityStat < vitStat){
+        int savedStat = playerStats.vitalityStat;
+        while(vitalityStat < savedStat){
             statPoint++;
             GainVitality(false);
             yield return null;
         }
 
-        vitStat = playerStats.hireStat;
-        while(hireStat < vitStat){
+        savedStat = playerStats.hireStat;
+        while(hireStat < savedStat){
             statPoint++;
             GainHireMastery(false);
             yield return null;
         }
 
-        vitStat = playerStats.trapStat;
-        while(trapStat < vitStat){
+        savedStat = playerStats.trapStat;
+        while(trapStat < savedStat){
             statPoint++;
             GainTrapMastery(false);
             yield return null;
         }
 
-        vitStat = playerStats.speedStat;
-        while(speedStat < vitStat){
+        savedStat = playerStats.speedStat;
+        while(speedStat < savedStat){
             statPoint++;
             GainSpeed(false);
             yield return null;
         }
 
-        vitStat = playerStats.damageStat;
-        while(damageStat < vitStat){
+        savedStat = playerStats.damageStat;
+        while(damageStat < savedStat){
             statPoint++;
             GainDamage(false);
             yield return null;
         }
 
-        vitStat = playerStats.rangeStat;
-        while(rangeStat < vitStat){
+        savedStat = playerStats.rangeStat;
+        while(rangeStat < savedStat){
             statPoint++;
             GainRange(false);
             yield return null;

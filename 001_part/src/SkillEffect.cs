@@ -32,7 +32,7 @@ public class SkillEffect : MonoBehaviour
 	public virtual IEnumerator Disable()
 	{
 		yield return new WaitForSeconds(time);
-		((Component) this).gameObject.SetActive(false);
+		gameObject.SetActive(false);
 	}
 
 	public bool overideTime;
