@@ -73,7 +73,7 @@ public class EnemyController : MonoBehaviour {
     public virtual void OnEnable () { ApplyRevive(); }
 
     public virtual GameObject PoolFX (GameObject poolObject) {
-        GameObject poolFX = (GameObject)Instantiate(poolObject);
+        GameObject poolFX = Instantiate(poolObject);
         poolFX.SetActive(false);
         poolFX.transform.SetParent(transform);
         poolFX.transform.position = transform.position;
@@ -297,9 +297,8 @@ public class EnemyController : MonoBehaviour {
     }
 
     public virtual void DropItem () {
-        float dropPoint = default(float);
-        Vector3 dropPosition = default(Vector3);
-        dropPoint = UnityEngine.Random.value;
+        float dropPoint = UnityEngine.Random.value;
+        Vector3 dropPosition;
         if (dropPoint > 0.95f) {
             // Random.Range with ints excludes the upper bound, so each offset is -1 or 0, never 1.
             dropPosition = new Vector3(UnityEngine.Random.Range(-1, 1), 0.5f, UnityEngine.Random.Range(-1, 1));

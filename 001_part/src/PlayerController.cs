@@ -108,7 +108,7 @@ public class PlayerController : MonoBehaviour {
     }
 
     public virtual GameObject PoolFX ( GameObject poolObject ){
-        GameObject newObject = Instantiate(poolObject) as GameObject;
+        GameObject newObject = Instantiate(poolObject);
         newObject.SetActive(false);
         newObject.transform.SetParent(this.transform);
         newObject.transform.position = transform.position;

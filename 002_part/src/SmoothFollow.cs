@@ -42,11 +42,11 @@ public partial class SmoothFollow : MonoBehaviour
 			return;
 		}
 		float y = target.position.y + height;
-		float num = transform.eulerAngles.y;
-		Quaternion quaternion = Quaternion.Euler(0f, num, 0f);
+		float rotationAngle = transform.eulerAngles.y;
+		Quaternion rotation = Quaternion.Euler(0f, rotationAngle, 0f);
 		// Position is rebuilt from the target every frame, so shake offsets never accumulate.
 		transform.position = target.position;
-		transform.position = transform.position - quaternion * Vector3.forward * distance;
+		transform.position = transform.position - rotation * Vector3.forward * distance;
 		Vector3 position = transform.position;
 		position.y = y;
 		transform.position = position;
@@ -67,12 +67,12 @@ public partial class SmoothFollow : MonoBehaviour
 	{
 		// Rate is 1.5x the gap per second, so the glide would take about two thirds of a second if
 		// frames were steady; e.g. 10 to 16 gives 9 units per second.
-		float num = (amount - distance) * 1.5f;
+		float rate = (amount - distance) * 1.5f;
 		if (distance >= amount)
 		{
 			while (distance > amount)
 			{
-				distance += Time.deltaTime * num;
+				distance += Time.deltaTime * rate;
 				yield return null;
 			}
 		}
@@ -80,7 +80,7 @@ public partial class SmoothFollow : MonoBehaviour
 		{
 			while (distance < amount)
 			{
-				distance += Time.deltaTime * num;
+				distance += Time.deltaTime * rate;
 				yield return null;
 			}
 		}
@@ -90,12 +90,12 @@ public partial class SmoothFollow : MonoBehaviour
 
 	public virtual IEnumerator SetCameraHeight(float amount)
 	{
-		float num = (amount - height) * 1.5f;
+		float rate = (amount - height) * 1.5f;
 		if (height >= amount)
 		{
 			while (height > amount)
 			{
-				height += Time.deltaTime * num;
+				height += Time.deltaTime * rate;
 				yield return null;
 			}
 		}
@@ -103,7 +103,7 @@ public partial class SmoothFollow : MonoBehaviour
 		{
 			while (height < amount)
 			{
-				height += Time.deltaTime * num;
+				height += Time.deltaTime * rate;
 				yield return null;
 			}
 		}
